@@ -3,6 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Data;
+using System.Configuration;
 using System.Data.SqlClient;
 using System.Xml;
 using System.Xml.Xsl;
@@ -119,7 +120,7 @@ namespace AdoXml_CS
 			XslTransform xslt = new XslTransform();
 			xslt.Load("ado.xsl");
 			
-			string connStr = "DATABASE=northwind;SERVER=localhost;UID=sa;";
+			string connStr = ConfigurationManager.ConnectionStrings["northwind"].ConnectionString;
 			string sql = "SELECT employeeid, firstname, lastname, title, notes FROM employees";
 			SqlDataAdapter da = new SqlDataAdapter(sql, connStr);
 			DataSet ds = new DataSet("Northwind");
